@@ -1220,7 +1220,10 @@ namespace ElroVio
             {
                 OpenCnn(versiyonSorgula: true);
             }
-
+            if (rwd.connected || rwd.sp.IsOpen)
+            {
+                TimerSorgu.Start();
+            }
         }
 
         private void CloseConnection_Click(object sender, RoutedEventArgs e)
@@ -1233,6 +1236,8 @@ namespace ElroVio
             while (worker.IsBusy)
             {
                 SorguDurdur();
+                // Lets the worker's queued completion run on this thread, which clears IsBusy.
+                Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
             }
             if (Data.tcpSettings.cnnTCP)
             {

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Controls;
 using System.Windows.Media;
-using ModelPlug;
 using System.Resources;
 using System.Reflection;
 using Excel = Microsoft.Office.Interop.Excel;
@@ -131,7 +130,7 @@ namespace ElroVio
         /// </summary>
         /// <param name="mWin">MainWindow</param>
         /// <param name="setWin">setWindow</param>
-        public static void StatusBarReset(MainWindow mWin, setWindow setWin)
+        public static void StatusBarReset(MainWindow mWin, setWindow setWin = null)
         {
             if (mWin != null)
             {
@@ -156,7 +155,7 @@ namespace ElroVio
         /// <param name="arkaplanRengi">Arkaplan Rengi</param>
         /// <param name="mWin">MainWindow</param>
         /// <param name="setWin">setWindow</param>
-        public static void StatusBarAlert(string mesaj, Brush yaziRengi, Brush arkaplanRengi, MainWindow mWin, setWindow setWin)
+        public static void StatusBarAlert(string mesaj, Brush yaziRengi, Brush arkaplanRengi, MainWindow mWin, setWindow setWin = null)
         {
             if (mWin != null)
             {

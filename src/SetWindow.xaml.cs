@@ -104,6 +104,7 @@ namespace ElroVio
                 // when no edits are pending.
                 if (this.EditSettings.IsEnabled)
                 {
+                    mWin.aktifTab = mWin.tcNorvetroCom.SelectedIndex;
                     this.Hide();
                 }
             }

@@ -4,7 +4,7 @@ using System.Resources;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
-using ElroVio.OzelDurumlar;
+using static ElroVio.OzelDurumlar;
 
 namespace ElroVio
 {
