@@ -657,9 +657,9 @@ namespace ElroVio
             {
                 grdView.Columns[0].Header = rm.GetString("colDegisken", ci);
                 grdView.Columns[1].Header = rm.GetString("colDeger", ci);
-                // These three lists define only two GridView columns, so Columns[2] would be out
-                // of range.
-                if (lv.Name != "lvAlarmlar1" && lv.Name != "lvAlarmlar2" && lv.Name != "lvAkumulator2")
+                // The three bit lists and setWin's lists define only two GridView columns, so
+                // Columns[2] would be out of range.
+                if (grdView.Columns.Count > 2)
                 {
                     grdView.Columns[2].Header = rm.GetString("colBirim", ci);
                 }

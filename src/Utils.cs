@@ -76,11 +76,8 @@ namespace ElroVio
         /// </summary>
         public static void VersiyonKontrol(MainWindow mWin)
         {
-            uint versiyon = 0;
-            if (mWin.rwd.ReadDefaultSettings(OzelDurumlar.Sabitler.FIRMWARE_ADRES, 2))
-            {
-                mWin.rwd.intRegs.TryGetValue(strAdres(OzelDurumlar.Sabitler.FIRMWARE_ADRES), out versiyon);
-            }
+            uint versiyon;
+            RegisterOku(mWin.rwd, OzelDurumlar.Sabitler.FIRMWARE_ADRES, out versiyon);
             OzelDurumlar.Sabitler.BAUDREATE_115200 = versiyon >= VERSIYON_BAUDRATE_115200;
             OzelDurumlar.Sabitler.FLAGS_DI = versiyon >= VERSIYON_FLAGS_DI;
             OzelDurumlar.Sabitler.DBL_COUNTER = versiyon >= VERSIYON_DBL_COUNTER;

@@ -19,7 +19,6 @@ public class ArsivTests
         Data.tcpSettings.cnnTCP = true;
         Data.tcpSettings.slaveID_tcp = 1;
         NorvetroComRWD rwd = new NorvetroComRWD();
-        // Sürecin ilk TCP bağlantısı, iş parçacığı havuzu ısınana dek ~900 ms sürebiliyor.
         rwd.connect("127.0.0.1", (ushort)cihaz.Port, true, 2000);
         rwd.timeout = 1000;
         List<ArsivKaydi> kayitlar = Utils.ArsivOku(rwd, GOSTERGE);
