@@ -109,7 +109,7 @@ namespace ElroVio
             set { _Model = value; Degisti("Model"); }
         }
 
-        private string _stringDeger;
+        private string _stringDeger = "";
         public string stringDeger
         {
             get { return _stringDeger; }

@@ -1491,7 +1491,9 @@ namespace ElroVio
             // polling running this always reaches limit and shows msgSettingsError.
             while (sorguBekle && i < limit)
             {
-                uiDispatcher.Invoke((Action)(() =>
+                // Background priority lets the worker's queued UI work run first, so a read that
+                // was under way when Settings was clicked can finish and the settings read start.
+                uiDispatcher.Invoke(DispatcherPriority.Background, (Action)(() =>
                 {
                     Thread.Sleep(1);
                     i++;
@@ -1517,8 +1519,10 @@ namespace ElroVio
             else
             {
                 Metodlar.AlertGoster(rm.GetString("msgSettingsError", ci), Brushes.DarkRed, this);
-                // On timeout, polling returns to the selected tab instead of the settings block.
+                // On timeout, polling returns to the selected tab instead of the settings block,
+                // at its scan rate again.
                 aktifTab = tcNorvetroCom.SelectedIndex;
+                Data.sorguSettings.sorguDurdur = false;
             }
         }
 
@@ -1806,6 +1810,7 @@ namespace ElroVio
                         var cview = (CollectionView)CollectionViewSource.GetDefaultView(lvAlarmDurumlari1.ItemsSource);
                         excelSheet.Cells[1, 1] = "Alarm Nr";
                         excelSheet.Cells[1, 6] = rm.GetString("Unit", ci);
+                        cview.MoveCurrentToFirst();
                         for (int j = 2; j < 6; j++)
                         {
                             Hucre h = cview.CurrentItem as Hucre;

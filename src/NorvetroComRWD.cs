@@ -76,6 +76,7 @@ namespace ElroVio
 
         public bool Close()
         {
+            DilAyarla();
             try
             {
                 sp.Close();

@@ -123,56 +123,80 @@ namespace ModbusTCP
         /// </summary>
         private byte[] Istek(byte unit, byte[] pdu, int pduUzunlugu)
         {
+            ushort id;
+            byte hata;
+            byte[] sonuc;
             lock (kilit)
             {
-                ushort id = ++islemNo;
-                if (!connected)
-                {
-                    return Hata(id, unit, pdu[0], 253);
-                }
-                byte[] cerceve = new byte[7 + pdu.Length];
-                cerceve[0] = (byte)(id >> 8);
-                cerceve[1] = (byte)id;
-                cerceve[4] = (byte)((pdu.Length + 1) >> 8);
-                cerceve[5] = (byte)(pdu.Length + 1);
-                cerceve[6] = unit;
-                Buffer.BlockCopy(pdu, 0, cerceve, 7, pdu.Length);
-                byte[] cevap;
-                try
-                {
-                    istemci.ReceiveTimeout = timeout;
-                    akis.Write(cerceve, 0, cerceve.Length);
-                    byte[] baslik = new byte[7];
-                    do
-                    {
-                        // Zaman aşımından sonra geç gelen eski cevaplar atlanır.
-                        Oku(baslik);
-                        cevap = new byte[Math.Max(0, (baslik[4] << 8 | baslik[5]) - 1)];
-                        Oku(cevap);
-                    }
-                    while ((baslik[0] << 8 | baslik[1]) != id);
-                }
-                catch (IOException ie) when ((ie.InnerException as SocketException)?.SocketErrorCode == SocketError.TimedOut)
-                {
-                    return Hata(id, unit, pdu[0], 255);
-                }
-                catch (Exception)
-                {
-                    disconnect();
-                    return Hata(id, unit, pdu[0], 254);
-                }
-                if (cevap.Length >= 2 && cevap[0] == (pdu[0] | 0x80))
-                {
-                    return Hata(id, unit, pdu[0], cevap[1]);
-                }
-                if (cevap.Length < pduUzunlugu)
-                {
-                    return Hata(id, unit, pdu[0], 20);
-                }
-                byte[] sonuc = new byte[cevap.Length - 1];
-                Buffer.BlockCopy(cevap, 1, sonuc, 0, sonuc.Length);
-                return sonuc;
+                id = ++islemNo;
+                sonuc = Gonder(id, unit, pdu, pduUzunlugu, out hata);
             }
+            // OnException kilidin dışında çağrılır; olayı işleyen taraf, bu kilidi bekleyen bir
+            // iş parçacığını (ör. arayüzü) beklese de kilitlenme olmaz.
+            if (sonuc == null)
+            {
+                OnException?.Invoke(id, unit, pdu[0], hata);
+            }
+            return sonuc;
+        }
+
+        /// <summary>
+        /// Kilit altında bir istek-cevap alışverişi; başarısızsa hata koduyla null döner.
+        /// </summary>
+        private byte[] Gonder(ushort id, byte unit, byte[] pdu, int pduUzunlugu, out byte hata)
+        {
+            hata = 0;
+            if (!connected)
+            {
+                hata = 253;
+                return null;
+            }
+            byte[] cerceve = new byte[7 + pdu.Length];
+            cerceve[0] = (byte)(id >> 8);
+            cerceve[1] = (byte)id;
+            cerceve[4] = (byte)((pdu.Length + 1) >> 8);
+            cerceve[5] = (byte)(pdu.Length + 1);
+            cerceve[6] = unit;
+            Buffer.BlockCopy(pdu, 0, cerceve, 7, pdu.Length);
+            byte[] cevap;
+            try
+            {
+                istemci.ReceiveTimeout = timeout;
+                akis.Write(cerceve, 0, cerceve.Length);
+                byte[] baslik = new byte[7];
+                do
+                {
+                    // Zaman aşımından sonra geç gelen eski cevaplar atlanır.
+                    Oku(baslik);
+                    cevap = new byte[Math.Max(0, (baslik[4] << 8 | baslik[5]) - 1)];
+                    Oku(cevap);
+                }
+                while ((baslik[0] << 8 | baslik[1]) != id);
+            }
+            catch (IOException ie) when ((ie.InnerException as SocketException)?.SocketErrorCode == SocketError.TimedOut)
+            {
+                hata = 255;
+                return null;
+            }
+            catch (Exception)
+            {
+                disconnect();
+                hata = 254;
+                return null;
+            }
+            if (cevap.Length >= 2 && cevap[0] == (pdu[0] | 0x80))
+            {
+                hata = cevap[1];
+                return null;
+            }
+            if (cevap.Length < pduUzunlugu)
+            {
+                hata = 20;
+                return null;
+            }
+            byte[] sonuc = new byte[cevap.Length - 1];
+            Buffer.BlockCopy(cevap, 1, sonuc, 0, sonuc.Length);
+            return sonuc;
         }
 
         /// <summary>
@@ -192,10 +216,5 @@ namespace ModbusTCP
             }
         }
 
-        private byte[] Hata(ushort id, byte unit, byte function, byte exception)
-        {
-            OnException?.Invoke(id, unit, function, exception);
-            return null;
-        }
     }
 }
