@@ -176,6 +176,9 @@ namespace ElroVio
             cnnWindow.DosyaOku();
             ModelAyarla();
             PortDurumuGoster();
+            // The menus start in the closed-link state that CloseCnn leaves.
+            Metodlar.BaglantiGorunum(false, true, this);
+            Metodlar.SorguGorunum(false, false, this);
             tcNorvetroCom.SelectionChanged += new SelectionChangedEventHandler(tcNorvetroCom_SelectionChanged);
         }
 
