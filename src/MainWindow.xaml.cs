@@ -1491,7 +1491,9 @@ namespace ElroVio
             w.Show();
             // Waits up to limit steps of at least 1 ms each: 12000 for serial, 6000 for TCP.
             // sorguBekle is cleared only when Sorgula finishes the settings block, so with no
-            // polling running this always reaches limit and shows msgSettingsError.
+            // polling running this always reaches limit and shows msgSettingsError. The window
+            // takes no input meanwhile, since aktifTab is 99.
+            IsEnabled = false;
             while (sorguBekle && i < limit)
             {
                 // Background priority lets the worker's queued UI work run first, so a read that
@@ -1503,6 +1505,7 @@ namespace ElroVio
                 }));
             }
             w.Close();
+            IsEnabled = true;
             if (i < limit)
             {
                 if (worker.IsBusy)

@@ -20,12 +20,13 @@ namespace ElroVio
         public SerialPort sp = new SerialPort();
         /// <summary>
         /// Seri haberleşmenin son durum metni ve rengi (başarıda DarkGreen, hatada DarkRed). TCP
-        /// hataları OnException ile bildirilir.
+        /// hataları OnException ile bildirilir; TCP'de cevapsız kalan yazma da bunları
+        /// msgIletisimHata ve DarkRed yapar.
         /// </summary>
         public string modbusStatus;
         public Brush statusColor;
         /// <summary>
-        /// Son okumanın register baytları; okuma başarısızsa null.
+        /// Cihazın cevapladığı son okumanın register baytları; biri gelene kadar null.
         /// </summary>
         public byte[] values;
         public Dictionary<string, float> floatRegs = new Dictionary<string, float>();
@@ -174,7 +175,7 @@ namespace ElroVio
             byte[] veri = new byte[] { (byte)(deger >> 8), (byte)deger };
             if (Data.tcpSettings.cnnTCP)
             {
-                return WriteSingleRegister(Data.tcpSettings.slaveID_tcp, adres, veri) != null;
+                return TcpYazmaSonucu(WriteSingleRegister(Data.tcpSettings.slaveID_tcp, adres, veri));
             }
             return RtuIstek(new byte[] { 6, (byte)(adres >> 8), (byte)adres, veri[0], veri[1] }, 8) != null;
         }
@@ -204,7 +205,8 @@ namespace ElroVio
 
         /// <summary>
         /// Tabloları boşaltır ve miktar registerı adres'ten FC3 ile, en fazla 125'lik isteklerle
-        /// okur. Baytları values'a koyar; okuma başarısızsa null.
+        /// okur. Baytları döndürür ve values'a koyar; okuma başarısızsa null döner, values olduğu
+        /// gibi kalır.
         /// </summary>
         private byte[] Oku(ushort adres, byte miktar)
         {
@@ -236,17 +238,33 @@ namespace ElroVio
                 }
                 Buffer.BlockCopy(parca, veriBasi, veri, i * 2, adet * 2);
             }
-            values = veri;
+            if (veri != null)
+            {
+                values = veri;
+            }
             return veri;
         }
 
         /// <summary>
         /// TCP'de okuma, alışveriş bitince true döner; hata OnException ile bildirilir ve
-        /// values null kalır. Seri yolda hata false döner.
+        /// values önceki okumada kalır. Seri yolda hata false döner.
         /// </summary>
         private bool Sonuc(byte[] veri)
         {
             return veri != null || Data.tcpSettings.cnnTCP;
+        }
+
+        /// <summary>
+        /// TCP yazma cevabı gelmediyse durum, o anki dilde msgIletisimHata ve DarkRed olur.
+        /// </summary>
+        private bool TcpYazmaSonucu(byte[] cevap)
+        {
+            if (cevap == null)
+            {
+                DilAyarla();
+                Durum(false, "msgIletisimHata");
+            }
+            return cevap != null;
         }
 
         /// <summary>
@@ -256,7 +274,7 @@ namespace ElroVio
         {
             if (Data.tcpSettings.cnnTCP)
             {
-                return WriteMultipleRegister(Data.tcpSettings.slaveID_tcp, adres, veri) != null;
+                return TcpYazmaSonucu(WriteMultipleRegister(Data.tcpSettings.slaveID_tcp, adres, veri));
             }
             byte[] pdu = new byte[6 + veri.Length];
             pdu[0] = 16;

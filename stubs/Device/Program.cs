@@ -1,5 +1,5 @@
-// Analizörün yerini tutan düz bir Modbus TCP slave: bellekte 65536 holding register (başta hepsi
-// sıfır), her unit id'ye cevap verir; FC3, FC6 ve FC16. Program cihaz olmadan bununla çalıştırılır,
+// Analizörün yerini tutan düz bir Modbus TCP slave: bellekte 65536 holding register (başta, komut
+// satırında verilenler dışında hepsi sıfır), her unit id'ye cevap verir; FC3, FC6 ve FC16. Program cihaz olmadan bununla çalıştırılır,
 // testler de onu kendi içlerinde boş bir portta başlatır.
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ namespace Device
 {
     public class ModbusSlave : IDisposable
     {
-        public readonly ushort[] Registers = new ushort[65536];
+        public readonly ushort[] Registers;
         /// <summary>
         /// Dinlenen port (0 istendiyse işletim sisteminin verdiği).
         /// </summary>
@@ -23,10 +23,12 @@ namespace Device
         private readonly List<TcpClient> istemciler = new List<TcpClient>();
 
         /// <summary>
-        /// 127.0.0.1 üzerinde hemen dinlemeye başlar; port 0 boş bir port demektir.
+        /// registers'ı (verilmezse sıfır 65536 register) 127.0.0.1 üzerinde hemen sunmaya başlar;
+        /// port 0 boş bir port demektir.
         /// </summary>
-        public ModbusSlave(int port)
+        public ModbusSlave(int port, ushort[] registers = null)
         {
+            Registers = registers ?? new ushort[65536];
             dinleyici = new TcpListener(IPAddress.Loopback, port);
             dinleyici.Start();
             Port = ((IPEndPoint)dinleyici.LocalEndpoint).Port;
@@ -153,12 +155,20 @@ namespace Device
     public class Program
     {
         /// <summary>
-        /// dotnet run --project stubs/Device -- PORT (varsayılan 502): kapatılana kadar çalışır.
+        /// dotnet run --project stubs/Device -- PORT (varsayılan 502) [REGISTER=DEGER ...]:
+        /// PORT'tan sonraki her REGISTER=DEGER (sıfırdan sayılan register numarası) o holding
+        /// registerı ayarlar; sonra kapatılana kadar çalışır.
         /// </summary>
         public static void Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 502;
-            using (ModbusSlave slave = new ModbusSlave(port))
+            ushort[] registers = new ushort[65536];
+            for (int i = 1; i < args.Length; i++)
+            {
+                string[] parca = args[i].Split('=');
+                registers[ushort.Parse(parca[0])] = ushort.Parse(parca[1]);
+            }
+            using (ModbusSlave slave = new ModbusSlave(port, registers))
             {
                 Console.WriteLine("Modbus TCP slave 127.0.0.1:" + slave.Port);
                 Thread.Sleep(Timeout.Infinite);

@@ -95,14 +95,16 @@ public class NorvetroComRWDTests : IDisposable
     [Theory]
     [InlineData(true, (ushort)65500, (byte)100, (byte)2)]  // adres aralığı 65535'i aşar
     [InlineData(false, (ushort)0, (byte)2, (byte)253)]     // bağlı değil
-    public void OkumaHatasiOnExceptionIleBildirilir(bool bagli, ushort adres, byte miktar, byte kod)
+    public void OkumaHatasiOnExceptionIleBildirilirSonDegerlerKalir(bool bagli, ushort adres, byte miktar, byte kod)
     {
+        Yaz(0, 0x1234);
+        Assert.True(rwd.ReadDefaultSettings(0, 2));
         if (!bagli)
         {
             rwd.disconnect();
         }
         Assert.True(rwd.ReadDefaultSettings(adres, miktar));
-        Assert.Null(rwd.values);
+        Assert.Equal(new byte[] { 0x12, 0x34, 0, 0 }, rwd.values);
         Assert.Empty(rwd.intRegs);
         Assert.Equal(new[] { kod }, hatalar);
     }
