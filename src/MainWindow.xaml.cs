@@ -2031,7 +2031,9 @@ namespace ElroVio
             {
                 rwd.timeout = Data.tcpSettings.resTimeout;
                 rwd.connect(Data.tcpSettings.ipAdresi, Data.tcpSettings.port_tcp, true, Data.tcpSettings.cnnTimeout);
-                // The exception callback is hooked only after connect succeeds.
+                // The exception callback is hooked only after connect succeeds, and only once
+                // however often the link is reopened.
+                rwd.OnException -= new ModbusTCP.ExceptionData(modbusTCP_OnException);
                 rwd.OnException += new ModbusTCP.ExceptionData(modbusTCP_OnException);
                 Metodlar.BaglantiGorunum(true, false, this);
                 if (!worker.IsBusy)

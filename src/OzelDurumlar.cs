@@ -191,6 +191,8 @@ namespace ElroVio
                     Sabitler.AKUMULATOR2_ADRES = 950;
                     Sabitler.AKUMULATOR3_ADRES = 1510;
                     Sabitler.AKUMULATOR4_ADRES = 1512;
+                    // The new-version block covers AKUMULATOR3 and AKUMULATOR4 here too.
+                    Sabitler.AKUMULATOR_YENI_VERSIYON_ADRES = 1510;
                     // A zero address with a zero count marks a block that this model does not
                     // have.
                     Sabitler.AKUMULATOR_FLAG_DI_ADRES = 0;

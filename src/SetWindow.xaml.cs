@@ -66,6 +66,8 @@ namespace ElroVio
             ci = Thread.CurrentThread.CurrentUICulture;
             sysci = Thread.CurrentThread.CurrentCulture;
             rm = new ResourceManager("ElroVio.lang." + ci.TwoLetterISOLanguageName, asm);
+            // Hooked here, since SourceInitialized fires before Loaded.
+            this.SourceInitialized += new EventHandler(setWindow_SourceInitialized);
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -79,8 +81,6 @@ namespace ElroVio
             // One-shot: TimerStatusAyarlar_Tick stops the timer after clearing, so each Start
             // gives a single reset 5 s later.
             TimerStatusAyarlar.Interval = TimeSpan.FromMilliseconds(5000);
-
-            this.SourceInitialized += new EventHandler(setWindow_SourceInitialized);
         }
 
         private void Window_Activated(object sender, EventArgs e)
@@ -409,13 +409,14 @@ namespace ElroVio
             if (satir == null)
                 return;
 
-            // The file is created or truncated as soon as the writer is constructed, before
-            // anything is written.
-            XmlTextWriter TW = new XmlTextWriter(satir, System.Text.Encoding.UTF8);
-            TW.Formatting = Formatting.Indented;
+            XmlTextWriter TW = null;
 
             try
             {
+                // The file is created or truncated as soon as the writer is constructed, before
+                // anything is written.
+                TW = new XmlTextWriter(satir, System.Text.Encoding.UTF8);
+                TW.Formatting = Formatting.Indented;
                 TW.WriteStartDocument();
                 TW.WriteStartElement("Settings");
 
@@ -445,6 +446,8 @@ namespace ElroVio
             }
             catch (Exception ae)
             {
+                if (TW != null)
+                    TW.Close();
                 Metodlar.AlertGoster(ae.Message, Brushes.DarkRed, this);
                 return;
             }
@@ -471,10 +474,10 @@ namespace ElroVio
             // With no resolver, no external DTD or entity referenced by the file is fetched while
             // loading.
             xml.XmlResolver = null;
-            xml.Load(satir);
 
             try
             {
+                xml.Load(satir);
 
                 // The model and culture checks must both pass before any list is touched, so a
                 // rejected file changes nothing. For a device model not listed here, no model
@@ -767,11 +770,10 @@ namespace ElroVio
                             // below.
                             if (!gatewayDegisti)
                             {
-                                // This blocks the UI thread until sorguBekle is cleared. It relies
-                                // on Sorgula, or something it triggers, clearing the flag;
-                                // otherwise the loop never ends.
+                                // This blocks the UI thread until Sorgula clears sorguBekle, for
+                                // up to 10 attempts, as the serial read-back below.
                                 mWin.sorguBekle = true;
-                                while (mWin.sorguBekle)
+                                for (yedek = 0; mWin.sorguBekle && yedek < 10; yedek++)
                                 {
                                     mWin.Sorgula(99, true);
                                 }
@@ -812,7 +814,7 @@ namespace ElroVio
                             FileSettings.IsEnabled = false;
                             ayarlarDegisti = false;
                             mWin.sorguBekle = true;
-                            while (mWin.sorguBekle)
+                            for (yedek = 0; mWin.sorguBekle && yedek < 10; yedek++)
                             {
                                 mWin.Sorgula(99, true);
                             }
@@ -1942,7 +1944,8 @@ namespace ElroVio
                         return;
                     }
 
-            item.doubleDeger = item.ComboDeger;
+            // doubleDeger stays the value read from the device, so Save sees the new selection
+            // as a change and Cancel can restore the old one.
             e.Handled = true;
         }
 

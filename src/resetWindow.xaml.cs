@@ -226,8 +226,9 @@ namespace ElroVio
                                 mWin.OpenCnnTCP(false, false, null);
                                 mWin.PortDurumuGoster();
                             }
-                            // Retries every millisecond until a query of the active tab succeeds.
-                            while (mWin.Sorgula(mWin.aktifTab, false) == false) { Thread.Sleep(1); }
+                            // Up to 10 attempts, 1 ms apart, until a query of the active tab
+                            // succeeds.
+                            for (int yedek = 0; mWin.Sorgula(mWin.aktifTab, false) == false && yedek < 10; yedek++) { Thread.Sleep(1); }
                         }
                         else
                         {
@@ -241,7 +242,7 @@ namespace ElroVio
                                 mWin.OpenCnn(false, false, null);
                                 mWin.PortDurumuGoster();
                             }
-                            while (mWin.Sorgula(mWin.aktifTab, false) == false) { Thread.Sleep(1); }
+                            for (int yedek = 0; mWin.Sorgula(mWin.aktifTab, false) == false && yedek < 10; yedek++) { Thread.Sleep(1); }
                         }
                         // Unticking every box also drives saveEnable back to zero through
                         // chk_Unchecked.
@@ -253,6 +254,7 @@ namespace ElroVio
                     }
                     else
                     {
+                        returnFactorySettings = false;
                         Metodlar.StatusBarAlert(rm.GetString("msgResetError", ci), System.Windows.Media.Brushes.DarkRed, System.Windows.Media.Brushes.LightCoral, mWin, null);
                         wWin.Close();
                     }
