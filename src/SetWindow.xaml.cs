@@ -894,6 +894,7 @@ namespace ElroVio
                     }
                     else
                     {
+                        ayarlarDegisti = false;
                         EditSettings.IsEnabled = false;
                         CancelChanges.IsEnabled = true;
                         SaveChanges.IsEnabled = true;
@@ -1951,9 +1952,9 @@ namespace ElroVio
 
         private void ComboChange(object sender, SelectionChangedEventArgs e, ListView lv)
         {
-            // Uses the list's selected row, not the combo's own DataContext; the two agree because
-            // a combo is visible only on the selected row.
-            Hucre item = (Hucre)lv.SelectedItem;
+            // Uses the combo's own row: every row holds a hidden combo bound to its ComboDeger, so
+            // an Import that sets a row's ComboDeger raises this for that row, not the selected one.
+            Hucre item = ((ComboBox)sender).DataContext as Hucre;
             if (item != null)
             {
                 ComboDegerGetir(item, lv);
@@ -2038,9 +2039,14 @@ namespace ElroVio
         private void txtAyarlar_LostFocus(object sender, RoutedEventArgs e)
         {
             editMode = false;
-            SaveChanges.IsEnabled = true;
-            CancelChanges.IsEnabled = true;
-            FileSettings.IsEnabled = true;
+            // Only in edit mode: after Save or Cancel hides the editor, its late LostFocus leaves
+            // the menus as those left them.
+            if (!EditSettings.IsEnabled)
+            {
+                SaveChanges.IsEnabled = true;
+                CancelChanges.IsEnabled = true;
+                FileSettings.IsEnabled = true;
+            }
 
             TextBox tb = (TextBox)sender;
             if (tb != null)
